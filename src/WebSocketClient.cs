@@ -1,0 +1,119 @@
+using System;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+public class WebSocketClient
+{
+    private ClientWebSocket _client;
+    private CancellationTokenSource _cts;
+    public string _uri;
+    private ClientWebSocket _sendClient;
+
+    public event Action Connected;
+    public event Action<string> MessageReceived;
+    public event Action Disconnected;
+
+    public async Task ConnectAsync(string uri)
+    {
+        _uri = uri;
+        _client = new ClientWebSocket();
+        _cts = new CancellationTokenSource();
+
+        await _client.ConnectAsync(new Uri(uri), _cts.Token);
+        Connected?.Invoke();
+
+        // Start receive loop in background
+        _ = ReceiveLoopAsync();
+    }
+
+    // Send message asynchronously
+    public async Task SendAsync(string message)
+    {
+        // The first send goes over the receive socket and then opens a dedicated send socket.
+        // Every later send uses only that second socket.
+        if (_sendClient == null)
+        {
+            if (_client?.State == WebSocketState.Open)
+            {
+                var buffer = Encoding.UTF8.GetBytes(message);
+                await _client.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, _cts.Token);
+            }
+            _sendClient = new();
+            await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
+            return;
+        }
+        try
+        {
+            if (_sendClient.State == WebSocketState.Open)
+            {
+                var buffer = Encoding.UTF8.GetBytes(message);
+                await _sendClient.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, _cts.Token);
+            }
+            else
+            {
+                _sendClient.Dispose();
+                _sendClient = new();
+                await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
+            }
+        }
+        catch (Exception _)
+        {
+            // Recovery closes the socket, waits one second and reconnects, but the failed message
+            // is never resent. If CloseAsync throws here, the exception escapes to the caller.
+            await _sendClient.CloseAsync(WebSocketCloseStatus.NormalClosure, "Wanna restart", _cts.Token);
+
+            // Wait briefly before reconnect
+            await Task.Delay(1000);
+            _sendClient.Dispose();
+            _sendClient = new();
+            await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
+        }
+    }
+
+    private async Task ReceiveLoopAsync()
+    {
+        var buffer = new byte[1024];
+
+        try
+        {
+            // After a Close frame is answered, the state leaves Open, so the loop ends.
+            while (_client.State == WebSocketState.Open)
+            {
+                var result = await _client.ReceiveAsync(new ArraySegment<byte>(buffer), _cts.Token);
+
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await _client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Client closing", _cts.Token);
+                    Disconnected?.Invoke();
+                }
+                else
+                {
+                    // With a 1024-byte buffer, longer messages raise MessageReceived once for each
+                    // piece.
+                    var receivedMessage = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                    MessageReceived?.Invoke(receivedMessage);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("Receive loop error: " + ex.Message);
+            Disconnected?.Invoke();
+        }
+
+    }
+
+    public async Task DisconnectAsync()
+    {
+        if (_client != null && _client.State == WebSocketState.Open)
+        {
+            // Cancelling first makes the pending ReceiveAsync throw. Its catch also raises
+            // Disconnected, so subscribers can see the event twice.
+            _cts.Cancel();
+            await _client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
+            Disconnected?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace AviatorAutoBet.models
+{
+    public class Strategy
+    {
+        public string id { get; set; }
+        public string ownerId { get; set; }
+        public string name { get; set; }
+        public string queryStr { get; set; }
+        public override string ToString()
+        {
+            return name;
+        }
+    }
+}
