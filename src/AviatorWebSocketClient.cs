@@ -76,14 +76,14 @@ public class AviatorWebSocketClient
     private async Task ReceiveMessagesAsync()
     {
         var buffer = new byte[4096]; // Increase buffer for larger messages
+        var message = new System.IO.MemoryStream();
 
         try
         {
             while (_socket?.State == WebSocketState.Open && !_cts.Token.IsCancellationRequested)
             {
-                // Each ReceiveAsync result is treated as a whole message and EndOfMessage is never
-                // checked. A message longer than 4096 bytes reaches OnMessageReceived as several
-                // pieces, and a multi-byte character split between them decodes wrongly.
+                // The pieces of a message are gathered until EndOfMessage and decoded once, so a
+                // message longer than 4096 bytes reaches OnMessageReceived whole.
                 var result = await _socket.ReceiveAsync(new ArraySegment<byte>(buffer), _cts.Token);
 
                 if (result.MessageType == WebSocketMessageType.Close)
@@ -93,7 +93,13 @@ public class AviatorWebSocketClient
                     break;
                 }
 
-                var msg = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                message.Write(buffer, 0, result.Count);
+                if (!result.EndOfMessage)
+                {
+                    continue;
+                }
+                var msg = Encoding.UTF8.GetString(message.ToArray());
+                message.SetLength(0);
                 Console.WriteLine($"📨 Received: {msg}");
 
                 // NO conversion here — raw JSON string passed directly

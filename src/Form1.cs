@@ -117,12 +117,11 @@ namespace AviatorAutoBet
                     lblErrorResponse.Text = "";
                 }));
             }
-            // This block runs later on the UI thread. entriesEnabled is copied from checkBox1
-            // here, so the bet check below may still see the value set while handling an earlier
-            // message.
+            // checkBox1 is read on the UI thread before the bet is decided, after the blocks that
+            // earlier messages posted there, so checking Auto Entry takes effect on the next entry.
+            entriesEnabled = (bool)Invoke(new Func<bool>(() => checkBox1.Checked));
             BeginInvoke(new Action(async () =>
             {
-                entriesEnabled = checkBox1.Checked;
                 if (response is not null)
                 {
                     label2.Text = response.previousRound.roundResult.ToString();
@@ -147,13 +146,13 @@ namespace AviatorAutoBet
                     }
                 }
             }));
-            // Once the daily limit is hit, auto entry is switched off in the UI as well. The user
-            // has to re-check the box to resume.
+            // Once the daily limit is hit, auto entry is switched off for this message's bet and in
+            // the UI as well. The user has to re-check the box to resume.
             if (DailyTargetEnabled && IsDailyTargetReached)
             {
+                entriesEnabled = false;
                 BeginInvoke(new Action(() =>
                 {
-                    entriesEnabled = false;
                     checkBox1.Checked = entriesEnabled;
                     lblDailTarget.Text = "Daily profit/loss reached, system disabled";
                 }));
@@ -206,6 +205,10 @@ namespace AviatorAutoBet
         }
         private void textBox4_TextChanged(object sender, EventArgs e)
         {
+            if (double.TryParse(textBox1.Text, out var inputValue))
+            {
+                InputValue = inputValue;
+            }
         }
         private void LogLogs(string textToLog)
         {
@@ -493,8 +496,8 @@ namespace AviatorAutoBet
                 }
                     ProcessStartInfo start = new ProcessStartInfo
                     {
-                        FileName = exePath,
-                        ArgumentList = { $"{AuthToken}", $"{localServerPort}", $"{selectedAviClientHoster.id}" },
+                        FileName = Path.GetFullPath(exePath),
+                        Arguments = $"\"{AuthToken}\" {localServerPort} {selectedAviClientHoster.id}",
                         UseShellExecute = false,
                         RedirectStandardOutput = true,
                         RedirectStandardError = true,

@@ -31,7 +31,7 @@ namespace AviatorAutoBet
                 Form1.BackendUrl = textBox3.Text ?? Form1.BackendUrl;
                 if (string.IsNullOrEmpty(Form1.BackendUrl))
                 {
-                    _restSharp = new RestClient("http://203.0.113.10:803/api/services/app/ClientDomain/GetClientByDomainName?domainName=@aviaviv2");
+                    _restSharp = new RestClient((Environment.GetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL") ?? "http://203.0.113.10:803") + "/api/services/app/ClientDomain/GetClientByDomainName?domainName=@aviaviv2");
                     var restrequest = new RestRequest();
                     var response = await _restSharp.GetAsync<ApiResponse<AviatorAutoBet.models.Client>>(restrequest);
                     if (response.Success)
@@ -91,7 +91,7 @@ namespace AviatorAutoBet
             });
             if (response.IsError)
             {
-                throw response.Exception;
+                throw response.Exception ?? new Exception(response.ErrorDescription ?? response.Error);
             }
             return response;
         }

@@ -44,24 +44,22 @@ public class WebSocketClient
             await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
             return;
         }
+        var bytes = Encoding.UTF8.GetBytes(message);
         try
         {
-            if (_sendClient.State == WebSocketState.Open)
-            {
-                var buffer = Encoding.UTF8.GetBytes(message);
-                await _sendClient.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, _cts.Token);
-            }
-            else
+            // A send socket that is no longer open is opened anew, and the message goes over it.
+            if (_sendClient.State != WebSocketState.Open)
             {
                 _sendClient.Dispose();
                 _sendClient = new();
                 await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
             }
+            await _sendClient.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, _cts.Token);
         }
         catch (Exception _)
         {
-            // Recovery closes the socket, waits one second and reconnects, but the failed message
-            // is never resent. If CloseAsync throws here, the exception escapes to the caller.
+            // Recovery closes the socket, waits one second, reconnects and sends the failed message
+            // again. If CloseAsync throws here, the exception escapes to the caller.
             await _sendClient.CloseAsync(WebSocketCloseStatus.NormalClosure, "Wanna restart", _cts.Token);
 
             // Wait briefly before reconnect
@@ -69,12 +67,14 @@ public class WebSocketClient
             _sendClient.Dispose();
             _sendClient = new();
             await _sendClient.ConnectAsync(new Uri(_uri), _cts.Token);
+            await _sendClient.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, _cts.Token);
         }
     }
 
     private async Task ReceiveLoopAsync()
     {
         var buffer = new byte[1024];
+        var message = new System.IO.MemoryStream();
 
         try
         {
@@ -90,10 +90,15 @@ public class WebSocketClient
                 }
                 else
                 {
-                    // With a 1024-byte buffer, longer messages raise MessageReceived once for each
-                    // piece.
-                    var receivedMessage = Encoding.UTF8.GetString(buffer, 0, result.Count);
-                    MessageReceived?.Invoke(receivedMessage);
+                    // The pieces of a message are gathered until EndOfMessage, so a message longer
+                    // than 1024 bytes raises MessageReceived once, whole.
+                    message.Write(buffer, 0, result.Count);
+                    if (result.EndOfMessage)
+                    {
+                        var receivedMessage = Encoding.UTF8.GetString(message.ToArray());
+                        message.SetLength(0);
+                        MessageReceived?.Invoke(receivedMessage);
+                    }
                 }
             }
         }
@@ -109,11 +114,10 @@ public class WebSocketClient
     {
         if (_client != null && _client.State == WebSocketState.Open)
         {
-            // Cancelling first makes the pending ReceiveAsync throw. Its catch also raises
-            // Disconnected, so subscribers can see the event twice.
-            _cts.Cancel();
+            // The close handshake runs first: the receive loop gets the server's Close and raises
+            // Disconnected, once. Cancelling then stops what is still pending.
             await _client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
-            Disconnected?.Invoke();
+            _cts.Cancel();
         }
     }
 }

@@ -18,7 +18,7 @@ namespace AviatorAutoBet.ApiClients
             httpClient.Value.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
         }
 
-        public async Task<T?> SendRequest(HttpMethod httpMethod, object? data)
+        public async Task<T?> SendRequest(HttpMethod httpMethod, object? data = null)
         {
             try
             {

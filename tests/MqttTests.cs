@@ -1,0 +1,48 @@
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Net.Http;
+using AviatorAutoBet.Helpers;
+using Newtonsoft.Json.Linq;
+
+namespace AviatorAutoBet.Tests
+{
+    /// <summary>Against the backend stand-in and the mosquitto broker that its data file names.</summary>
+    public class MqttTests
+    {
+        [Fact]
+        public async Task TheFeedHandsOnEachMessageInOrder()
+        {
+            Form1.BackendUrl = Ui.Backend;
+            Form1.AuthToken = Ui.Token();
+            var helper = new RabbitMQTTHelper();
+            var received = new BlockingCollection<string>();
+
+            Assert.True(await helper.ConnectMqttServer(received.Add));
+            Assert.True(helper.IsConnected());
+
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
+            var broker = JObject.Parse(await http.GetStringAsync(Ui.Backend + "/api/app/user-strategy/mqtt-configurations"));
+            foreach (var message in new[] { "first signal", "second signal" })
+            {
+                var publish = Process.Start(new ProcessStartInfo("mosquitto_pub",
+                    $"-h {broker["tcpServer"]} -p {broker["portNumber"]} -u {broker["userName"]} -P {broker["password"]} -q 1 -t GalneDorAvi -m \"{message}\"") { UseShellExecute = false })!;
+                publish.WaitForExit();
+                Assert.Equal(0, publish.ExitCode);
+            }
+            Assert.True(received.TryTake(out var first, 10000));
+            Assert.True(received.TryTake(out var second, 10000));
+            Assert.Equal(("first signal", "second signal"), (first, second));
+        }
+
+        [Fact]
+        public async Task WithoutABackendItAnswersFalse()
+        {
+            Form1.BackendUrl = "http://127.0.0.1:9";
+            var helper = new RabbitMQTTHelper();
+
+            Assert.False(await helper.ConnectMqttServer(message => { }));
+            Assert.False(helper.IsConnected());
+        }
+    }
+}
