@@ -76,7 +76,7 @@ public class AviatorWebSocketClient
     private async Task ReceiveMessagesAsync()
     {
         var buffer = new byte[4096]; // Increase buffer for larger messages
-        var message = new System.IO.MemoryStream();
+        var message = new MemoryStream();
 
         try
         {

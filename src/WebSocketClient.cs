@@ -74,7 +74,7 @@ public class WebSocketClient
     private async Task ReceiveLoopAsync()
     {
         var buffer = new byte[1024];
-        var message = new System.IO.MemoryStream();
+        var message = new MemoryStream();
 
         try
         {
@@ -114,10 +114,9 @@ public class WebSocketClient
     {
         if (_client != null && _client.State == WebSocketState.Open)
         {
-            // The close handshake runs first: the receive loop gets the server's Close and raises
-            // Disconnected, once. Cancelling then stops what is still pending.
-            await _client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
-            _cts.Cancel();
+            // Only the Close is sent here: the receive loop gets the server's answer, completes the
+            // close and raises Disconnected, once.
+            await _client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
         }
     }
 }

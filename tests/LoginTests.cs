@@ -21,15 +21,7 @@ namespace AviatorAutoBet.Tests
         [Fact]
         public void ARefusedPasswordShowsTheServersErrorAndEnablesLoginAgain()
         {
-            var login = Run(() =>
-            {
-                var page = new LoginPage();
-                page.Show();
-                Find<TextBox>(page, "textBox1").Text = "player1";
-                Find<TextBox>(page, "textBox2").Text = "wrong";
-                Find<Button>(page, "button1").PerformClick();
-                return page;
-            });
+            var login = ClickLogin("player1", "wrong");
 
             Assert.Equal("Invalid username or password!", CloseMessageBox());
             WaitFor(() => Find<Button>(login, "button1").Enabled, "the Login button");

@@ -60,19 +60,22 @@ namespace AviatorAutoBet.Tests
 
         public static object? Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(owner);
 
+        /// <summary>Shows a LoginPage, fills it in and clicks Login.</summary>
+        public static LoginPage ClickLogin(string userName, string password) => Run(() =>
+        {
+            var page = new LoginPage();
+            page.Show();
+            Find<TextBox>(page, "textBox1").Text = userName;
+            Find<TextBox>(page, "textBox2").Text = password;
+            Find<Button>(page, "button1").PerformClick();
+            return page;
+        });
+
         /// <summary>Logs in through a shown LoginPage and answers the main window that it opens.</summary>
         public static (LoginPage, Form1) LogIn()
         {
             Run(() => Application.OpenForms.Cast<Form>().ToList().ForEach(f => f.Dispose()));
-            var login = Run(() =>
-            {
-                var page = new LoginPage();
-                page.Show();
-                Find<TextBox>(page, "textBox1").Text = "player1";
-                Find<TextBox>(page, "textBox2").Text = "Secret123!";
-                Find<Button>(page, "button1").PerformClick();
-                return page;
-            });
+            var login = ClickLogin("player1", "Secret123!");
             WaitFor(() => Application.OpenForms.OfType<Form1>().Any(), "the main window");
             var main = Run(() => Application.OpenForms.OfType<Form1>().Single());
             WaitFor(() => Find<ListBox>(main, "lstHosters").Items.Count > 0, "the hoster list");
