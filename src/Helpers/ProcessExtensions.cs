@@ -19,7 +19,7 @@ namespace AviatorAutoBet
                 }
                 // Elsewhere the parent of each process is the fourth field of /proc/<pid>/stat,
                 // after the name in parentheses.
-                foreach (var stat in Directory.GetDirectories("/proc").Select(d => Path.Combine(d, "stat")).Where(File.Exists))
+                foreach (var stat in Directory.GetDirectories("/proc").Select(d => Path.Combine(d, "stat")))
                 {
                     try
                     {
@@ -32,7 +32,7 @@ namespace AviatorAutoBet
                     }
                     catch (Exception)
                     {
-                        // The process ended meanwhile.
+                        // Not a process, or it ended meanwhile.
                     }
                 }
             }

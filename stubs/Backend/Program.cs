@@ -47,11 +47,15 @@ app.MapPost("/connect/token", async (HttpRequest request) =>
     return Results.Json(new { access_token = token, token_type = "Bearer", expires_in = 3600, scope = "Aviator" });
 });
 
-var api = app.MapGroup("/api/app").AddEndpointFilter(async (context, next) =>
+// The user whose token the request carries, or null.
+string? UserOf(HttpContext context)
 {
-    var header = context.HttpContext.Request.Headers.Authorization.ToString();
-    return header.StartsWith("Bearer ") && tokens.ContainsKey(header.Substring(7)) ? await next(context) : Results.Unauthorized();
-});
+    var header = context.Request.Headers.Authorization.ToString();
+    return header.StartsWith("Bearer ") && tokens.TryGetValue(header.Substring(7), out var userName) ? userName : null;
+}
+
+var api = app.MapGroup("/api/app").AddEndpointFilter(async (context, next) =>
+    UserOf(context.HttpContext) != null ? await next(context) : Results.Unauthorized());
 
 api.MapGet("/avi-client-hoster", () => data["hosters"]);
 
@@ -61,7 +65,7 @@ api.MapGet("/user-strategy/mqtt-configurations", () => data["mqtt"]);
 
 api.MapPost("/user-strategy", (HttpContext context, JsonObject userStrategy) =>
 {
-    var userName = tokens[context.Request.Headers.Authorization.ToString().Substring(7)];
+    var userName = UserOf(context)!;
     userStrategy["id"] = Guid.NewGuid().ToString();
     userStrategy["userId"] = userName;
     userStrategies[$"{userName}/{userStrategy["aviClientHosterId"]}"] = userStrategy;
@@ -86,8 +90,10 @@ api.MapGet("/avi-round", (string aviClientHosterId, string startDate, string end
 {
     var (start, end) = (ParseDate(startDate), ParseDate(endDate));
     return rounds.Where(r => (string?)r["aviClientHosterId"] == aviClientHosterId)
-        .Where(r => r["time"]!.GetValue<DateTime>() >= start && r["time"]!.GetValue<DateTime>() <= end)
-        .OrderBy(r => r["time"]!.GetValue<DateTime>());
+        .Select(r => (round: r, time: r["time"]!.GetValue<DateTime>()))
+        .Where(r => r.time >= start && r.time <= end)
+        .OrderBy(r => r.time)
+        .Select(r => r.round);
 });
 
 app.Run();
