@@ -28,13 +28,14 @@ public class AviatorWebSocketClient
             await _socket.ConnectAsync(_serverUri, _cts.Token);
             Console.WriteLine("✅ Connected to Python bot");
 
-            // The loop starts only after a successful connect. A failed connect is only logged, so
-            // the caller cannot tell it failed and no messages will ever arrive.
+            // The loop starts only after a successful connect. A failed connect is logged and
+            // thrown on to the caller.
             _receiveLoop = Task.Run(() => ReceiveMessagesAsync());
         }
         catch (Exception ex)
         {
             Console.WriteLine($"❌ WebSocket connection error: {ex.Message}");
+            throw;
         }
     }
     public async Task StopAsync()

@@ -316,6 +316,11 @@ namespace AviatorAutoBet
         }
         private async void btnStartPlay_Click(object sender, EventArgs e)
         {
+            if (selectedAviClientHoster == null)
+            {
+                MessageBox.Show("Select a hoster first.");
+                return;
+            }
             // Disabled for the rest of the session. The bot is launched at most once per button
             // press, and the hoster cannot change afterwards.
             btnStartPlay.Enabled = false;
@@ -552,7 +557,7 @@ namespace AviatorAutoBet
                     // never read.
                     _Process.BeginOutputReadLine();
                     _Process.BeginErrorReadLine();
-                    btnStartPlay.Text += $"[{localServerPort}]";
+                    BeginInvoke(new Action(() => btnStartPlay.Text += $"[{localServerPort}]"));
                     // Kept so FormClosing can kill the process tree by id.
                     PID = _Process.Id;
                 }
@@ -603,8 +608,8 @@ namespace AviatorAutoBet
             {
                 if (!string.IsNullOrEmpty(txbPercentage.Text) && !string.IsNullOrEmpty(CurrentBalance) )
                 {
-                    // A non-numeric percentage throws and is swallowed, which leaves the limit off
-                    // and the controls editable.
+                    // A non-numeric percentage throws, and the catch unchecks the box, which leaves
+                    // the limit off and the controls editable.
                     var percentage = int.Parse(txbPercentage.Text);
 
                     this.DailyTargetEnabled = true;
@@ -620,6 +625,7 @@ namespace AviatorAutoBet
             }
             catch (Exception)
             {
+                checkBox2.Checked = false;
             }
         }
 
@@ -740,6 +746,11 @@ namespace AviatorAutoBet
         }
         private async void button1_Click_3(object sender, EventArgs e)
         {
+            if (selectedAviClientHoster == null)
+            {
+                MessageBox.Show("Select a hoster first.");
+                return;
+            }
             MessageBox.Show("Fetching data...");
             var rounds = await GetAviRoundsAsync(dtpStartTimeForRounds.Value,dtpEndTimeForRounds.Value);
             if (rounds == null || rounds.Count == 0)

@@ -41,6 +41,7 @@ namespace AviatorAutoBet
                     else
                     {
                         MessageBox.Show(response.Error.Message);
+                        button1.Enabled = true;
                         return;
                     }
                 }
@@ -71,6 +72,7 @@ namespace AviatorAutoBet
             catch (Exception ex)
             {
                 MessageBox.Show("Login failed : " + ex.Message);
+                button1.Enabled = true;
             }
 
         }

@@ -18,12 +18,16 @@ namespace AviatorAutoBet.Tests
             Assert.False(Run(() => login.Visible));
         }
 
-        [Fact]
-        public void ARefusedPasswordShowsTheServersErrorAndEnablesLoginAgain()
+        [Theory]
+        [InlineData(null, "wrong", "Invalid username or password!")]
+        [InlineData("http://127.0.0.1:9", "Secret123!", "Login failed : ")]
+        public void AFailedLoginShowsWhyAndEnablesLoginAgain(string? clientDomainUrl, string password, string message)
         {
-            var login = ClickLogin("player1", "wrong");
+            Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", clientDomainUrl ?? Backend);
+            var login = ClickLogin("player1", password);
 
-            Assert.Equal("Invalid username or password!", CloseMessageBox());
+            Assert.StartsWith(message, CloseMessageBox());
+            Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", Backend);
             WaitFor(() => Find<Button>(login, "button1").Enabled, "the Login button");
             Run(login.Dispose);
         }
@@ -76,6 +80,19 @@ namespace AviatorAutoBet.Tests
             Assert.Equal("SkyBets,3.75,64,980.5,50,400,350,120",
                 string.Join(",", new[] { 1, 2, 4, 5, 6, 7, 8, 9 }.Select(column => sheet.Cell(2, column).GetString())));
             Assert.True(sheet.Cell(3, 1).IsEmpty());
+        }
+
+        [Fact]
+        public void StartAndGetHistoryAskForAHosterFirst()
+        {
+            var (_, main) = LogIn();
+
+            foreach (var button in new[] { "btnStartPlay", "button1" })
+            {
+                Post(() => Find<Button>(main, button).PerformClick());
+                Assert.Equal("Select a hoster first.", CloseMessageBox());
+            }
+            Assert.True(Run(() => Find<Button>(main, "btnStartPlay").Enabled && Find<ListBox>(main, "lstHosters").Enabled));
         }
 
         [Fact]

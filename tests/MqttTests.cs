@@ -1,6 +1,8 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http;
+using System.Text;
 using AviatorAutoBet.Helpers;
 using Newtonsoft.Json.Linq;
 
@@ -33,6 +35,39 @@ namespace AviatorAutoBet.Tests
             Assert.True(received.TryTake(out var first, 10000));
             Assert.True(received.TryTake(out var second, 10000));
             Assert.Equal(("first signal", "second signal"), (first, second));
+        }
+
+        [Fact]
+        public async Task AfterAFailedConnectTheNextCallConnects()
+        {
+            Form1.AuthToken = Ui.Token();
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
+            var broker = JObject.Parse(await http.GetStringAsync(Ui.Backend + "/api/app/user-strategy/mqtt-configurations"));
+            var password = (string)broker["password"]!;
+            broker["password"] = "wrong";
+            var port = new Random().Next(40000, 50000);
+            var backend = new HttpListener();
+            backend.Prefixes.Add($"http://127.0.0.1:{port}/");
+            backend.Start();
+            _ = Task.Run(async () =>
+            {
+                while (backend.IsListening)
+                {
+                    var context = await backend.GetContextAsync();
+                    var body = Encoding.UTF8.GetBytes(broker.ToString());
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            Form1.BackendUrl = $"http://127.0.0.1:{port}";
+            var helper = new RabbitMQTTHelper();
+
+            Assert.False(await helper.ConnectMqttServer(message => { }));
+            broker["password"] = password;
+            Assert.True(await helper.ConnectMqttServer(message => { }));
+            Assert.True(helper.IsConnected());
+            backend.Stop();
         }
 
         [Fact]

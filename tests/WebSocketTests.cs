@@ -53,6 +53,12 @@ namespace AviatorAutoBet.Tests
         }
 
         [Fact]
+        public async Task AviatorWebSocketClientThrowsWhenNoServerListens()
+        {
+            await Assert.ThrowsAnyAsync<WebSocketException>(() => new AviatorWebSocketClient().StartAsync("9"));
+        }
+
+        [Fact]
         public async Task WebSocketClientSendsAndReceivesWholeMessages()
         {
             var client = new WebSocketClient();

@@ -75,6 +75,8 @@ namespace AviatorAutoBet.Helpers
             }
             catch (Exception)
             {
+                // The next call connects and subscribes anew.
+                _mqttNetClient = null;
                 return await Task.FromResult(false);
             }
         }
