@@ -115,8 +115,16 @@ public class WebSocketClient
         if (_client != null && _client.State == WebSocketState.Open)
         {
             // Only the Close is sent here: the receive loop gets the server's answer, completes the
-            // close and raises Disconnected, once.
-            await _client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
+            // close and raises Disconnected, once. When that answer arrives while the Close is still
+            // being sent, Mono's socket is already closed and disposed, and CloseOutputAsync then
+            // throws ObjectDisposedException for a close that is done.
+            try
+            {
+                await _client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
     }
 }
