@@ -25,9 +25,9 @@ namespace AviatorAutoBet.Tests
         {
             Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", clientDomainUrl ?? Backend);
             var login = ClickLogin("player1", password);
+            Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", Backend);
 
             Assert.StartsWith(message, CloseMessageBox());
-            Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", Backend);
             WaitFor(() => Find<Button>(login, "button1").Enabled, "the Login button");
             Run(login.Dispose);
         }

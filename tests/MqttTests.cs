@@ -11,6 +11,14 @@ namespace AviatorAutoBet.Tests
     /// <summary>Against the backend stand-in and the mosquitto broker that its data file names.</summary>
     public class MqttTests
     {
+        /// <summary>The broker settings that the backend stand-in gives out, as RabbitMQTTHelper gets them.</summary>
+        private static async Task<JObject> BrokerSettings()
+        {
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
+            return JObject.Parse(await http.GetStringAsync(Ui.Backend + "/api/app/user-strategy/mqtt-configurations"));
+        }
+
         [Fact]
         public async Task TheFeedHandsOnEachMessageInOrder()
         {
@@ -22,28 +30,27 @@ namespace AviatorAutoBet.Tests
             Assert.True(await helper.ConnectMqttServer(received.Add));
             Assert.True(helper.IsConnected());
 
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
-            var broker = JObject.Parse(await http.GetStringAsync(Ui.Backend + "/api/app/user-strategy/mqtt-configurations"));
+            var broker = await BrokerSettings();
+            // The helper hands each message on in a task of its own, so the next one is published
+            // once the last has arrived.
+            var arrived = new List<string>();
             foreach (var message in new[] { "first signal", "second signal" })
             {
                 var publish = Process.Start(new ProcessStartInfo("mosquitto_pub",
                     $"-h {broker["tcpServer"]} -p {broker["portNumber"]} -u {broker["userName"]} -P {broker["password"]} -q 1 -t GalneDorAvi -m \"{message}\"") { UseShellExecute = false })!;
                 publish.WaitForExit();
                 Assert.Equal(0, publish.ExitCode);
+                Assert.True(received.TryTake(out var text, 10000));
+                arrived.Add(text);
             }
-            Assert.True(received.TryTake(out var first, 10000));
-            Assert.True(received.TryTake(out var second, 10000));
-            Assert.Equal(("first signal", "second signal"), (first, second));
+            Assert.Equal(new[] { "first signal", "second signal" }, arrived);
         }
 
         [Fact]
         public async Task AfterAFailedConnectTheNextCallConnects()
         {
             Form1.AuthToken = Ui.Token();
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Form1.AuthToken);
-            var broker = JObject.Parse(await http.GetStringAsync(Ui.Backend + "/api/app/user-strategy/mqtt-configurations"));
+            var broker = await BrokerSettings();
             var password = (string)broker["password"]!;
             broker["password"] = "wrong";
             var port = new Random().Next(40000, 50000);

@@ -5,8 +5,11 @@ using static AviatorAutoBet.Tests.Ui;
 
 namespace AviatorAutoBet.Tests
 {
-    public class PlayingTests
+    public class PlayingTests : IDisposable
     {
+        /// <summary>Closes the main window, which ends the bot that it started.</summary>
+        public void Dispose() => Run(() => Application.OpenForms.OfType<Form1>().ToList().ForEach(main => main.Close()));
+
         private const string ValidEntry = "{\"type\":\"AviCreateResponse\",\"data\":{\"roundResult\":1.5,\"entry\":{\"id\":\"e\",\"isValidEntry\":true,\"entryNumber\":2,\"cashoutValue\":1.8,\"previousRound\":{\"id\":\"r\",\"roundResult\":1.5}}}}";
 
         /// <summary>
@@ -125,7 +128,8 @@ namespace AviatorAutoBet.Tests
         public void ClosingTheMainWindowEndsTheBotAndShowsLoginAgain()
         {
             var (main, login, port) = StartPlaying();
-            var bot = (Process)Field(main, "_Process")!;
+            // A Process of its own: waiting on the window's would raise its Exited after the window is gone.
+            var bot = Process.GetProcessById(((Process)Field(main, "_Process")!).Id);
 
             Run(main.Close);
 
