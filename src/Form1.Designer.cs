@@ -59,7 +59,7 @@ namespace AviatorAutoBet
             textBox1.Size = new Size(68, 23);
             textBox1.TabIndex = 1;
             textBox1.Text = "2";
-            textBox1.TextChanged += textBox4_TextChanged;
+            textBox1.TextChanged += textBox1_TextChanged;
             // 
             // label1
             // 

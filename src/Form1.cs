@@ -203,7 +203,7 @@ namespace AviatorAutoBet
             ApiClientLazy<UserStrategy> client = new ApiClientLazy<UserStrategy>(Form1.BackendUrl + "/api/app/user-strategy");
             return await client.SendRequest(HttpMethod.Post,obj);
         }
-        private void textBox4_TextChanged(object sender, EventArgs e)
+        private void textBox1_TextChanged(object sender, EventArgs e)
         {
             if (double.TryParse(textBox1.Text, out var inputValue))
             {
