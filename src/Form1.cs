@@ -92,23 +92,23 @@ namespace AviatorAutoBet
         /// </summary>
         public async Task<string> enteringLogic(IncomingMessage obj)
         {
-            var Response = "Ok";
-            var response = obj.data.entry;
+            var reply = "Ok";
+            var entry = obj.data.entry;
             // With no entry there is nothing to show or bet on, so the plain "Ok" goes back to the
             // bot.
-            if (response is null)
+            if (entry is null)
             {
-                return Response;
+                return reply;
             }
             // An error from the bot is shown and ends the call with "Ok", so an error message
             // never produces a bet.
-            if (!string.IsNullOrEmpty(response?.errorResponse))
+            if (!string.IsNullOrEmpty(entry?.errorResponse))
             {
                 BeginInvoke(new Action(async () =>
                 {
-                    lblErrorResponse.Text = response.errorResponse ?? "";
+                    lblErrorResponse.Text = entry.errorResponse ?? "";
                 }));
-                return Response;
+                return reply;
             }
             else
             {
@@ -122,15 +122,15 @@ namespace AviatorAutoBet
             entriesEnabled = (bool)Invoke(new Func<bool>(() => checkBox1.Checked));
             BeginInvoke(new Action(async () =>
             {
-                if (response is not null)
+                if (entry is not null)
                 {
-                    label2.Text = response.previousRound.roundResult.ToString();
+                    label2.Text = entry.previousRound.roundResult.ToString();
 
-                    label3.Text = "Entry Num = " + response.entryNumber.ToString() + "\nValid = " + response.isValidEntry.ToString();
+                    label3.Text = "Entry Num = " + entry.entryNumber.ToString() + "\nValid = " + entry.isValidEntry.ToString();
 
                     // Rounds below 2x get the "wrong" image, and 2x or more get the check image.
                     // The game_data handler and the round panels use the same threshold.
-                    if (response.previousRound.roundResult < 2)
+                    if (entry.previousRound.roundResult < 2)
                     {
                         pictureBox1.Image = Resources.WrongPNGImage;
                     }
@@ -140,9 +140,9 @@ namespace AviatorAutoBet
                     }
                     // previousRound is replaced only when the ids differ. A null id on the
                     // incoming round also counts as different.
-                    if (!(response.previousRound?.id?.Equals(previousRound.id) ==true))
+                    if (!(entry.previousRound?.id?.Equals(previousRound.id) ==true))
                     {
-                        previousRound = response.previousRound;
+                        previousRound = entry.previousRound;
                     }
                 }
             }));
@@ -157,16 +157,16 @@ namespace AviatorAutoBet
                     lblDailTarget.Text = "Daily profit/loss reached, system disabled";
                 }));
             }
-            if (entriesEnabled && response != null && response.isValidEntry)
+            if (entriesEnabled && entry != null && entry.isValidEntry)
             {
-                Response = JsonConvert.SerializeObject(new
+                reply = JsonConvert.SerializeObject(new
                 {
                     type = "bet",
-                    betAmount = Math.Pow(this.InputValue, response.entryNumber).ToString(),
-                    cashoutValue = response.cashoutValue.ToString()
+                    betAmount = Math.Pow(this.InputValue, entry.entryNumber).ToString(),
+                    cashoutValue = entry.cashoutValue.ToString()
                 });
             }
-            return Response;
+            return reply;
         }
 
         private async void _timer_Tick(object sender, EventArgs e)
