@@ -351,7 +351,7 @@ namespace AviatorAutoBet
                 if (tcpServerService == null)
                 {
                     // Start the TCP server with an event handler for received messages
-                    tcpServerService = new TcpServerService(localServerPort, (port, message) =>
+                    tcpServerService = new TcpServerService(localServerPort, (ipPort, message) =>
                     {
                         // A local async void function lets the synchronous TCP callback await
                         // enteringLogic. Exceptions are caught inside, because none can reach the
@@ -373,7 +373,7 @@ namespace AviatorAutoBet
                                         {
                                             type = "start_scraping"
                                         });
-                                    tcpServerService?.Send(port, sendMessage);
+                                    tcpServerService?.Send(ipPort, sendMessage);
                                 }
                                 else if (obj.type == "game_data")
                                 {
@@ -439,7 +439,7 @@ namespace AviatorAutoBet
                                     }));
 
                                     // Send a response back to the Python client
-                                    tcpServerService?.Send(port, "Ok");
+                                    tcpServerService?.Send(ipPort, "Ok");
                                 }
                                 else if (obj.type == "game_configs")
                                 {
@@ -460,12 +460,12 @@ namespace AviatorAutoBet
                                         targetWebsite = selectedAviClientHoster.url,
                                         backendAddress = $"{Form1.BackendUrl.Trim('/')}/api/app/avi-round"
                                     });
-                                    tcpServerService?.Send(port, gameConfigs);
+                                    tcpServerService?.Send(ipPort, gameConfigs);
                                 }
                                 else if (obj.type == "AviCreateResponse")
                                 {
                                     var response = await enteringLogic(obj);
-                                    tcpServerService?.Send(port, response);
+                                    tcpServerService?.Send(ipPort, response);
                                     // Refreshes the round panel without waiting. The bet reply has
                                     // already been sent.
                                     Task.Run(GetAviRounds);
@@ -475,7 +475,7 @@ namespace AviatorAutoBet
                             {
                                 // Any failure while handling a message is reported back to the bot
                                 // as the plain exception text, in place of the expected reply.
-                                tcpServerService?.Send(port, ex.Message);
+                                tcpServerService?.Send(ipPort, ex.Message);
                             }
                         }
                         OnData();

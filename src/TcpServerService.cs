@@ -50,10 +50,10 @@ namespace AviatorAutoBet
                 Send(e.IpPort, "false");
             }
         }
-        public void Send(string? iPort, string replyMsg)
+        public void Send(string? ipPort, string replyMsg)
         {
-            server.Send(iPort, replyMsg);
-            server.DisconnectClient(iPort);
+            server.Send(ipPort, replyMsg);
+            server.DisconnectClient(ipPort);
         }
 
 
