@@ -410,13 +410,13 @@ namespace AviatorAutoBet
                                             if (!this.IsDailyTargetReached)
                                             {
                                                 // Profit target in currency. With a base balance of
-                                                // 200 and 30%, dy = 200 / 100 * 30 = 60. The day
+                                                // 200 and 30%, profitTarget = 200 / 100 * 30 = 60. The day
                                                 // stops once the balance is more than 60 above the
                                                 // baseline.
-                                                var dy = BalanceForDailyTargetPercentage / 100 * DailyTargetPercentage;
+                                                var profitTarget = BalanceForDailyTargetPercentage / 100 * DailyTargetPercentage;
                                                 var difference = obj.current_balance - TodayBalanceAt00H00;
 
-                                                if (difference > dy)
+                                                if (difference > profitTarget)
                                                 {
                                                     this.DailyTargetReachedTime = DateTime.Now;
                                                     this.IsDailyTargetReached = true;
