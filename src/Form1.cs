@@ -330,22 +330,6 @@ namespace AviatorAutoBet
                 // The port is chosen from 10000 to 59999. The same value is given to the TCP
                 // server and passed to the bot so the bot can connect back.
                 localServerPort = new Random().Next(10000, 60000);
-                var jsonConfig = JsonConvert.SerializeObject(new
-                {
-                    auth_token = AuthToken,
-                    port = localServerPort,
-                    hoster_id = selectedAviClientHoster.id,
-                    url = selectedAviClientHoster.url,
-                    balanceSelector = selectedAviClientHoster.balanceSelector,
-                    input1Selector = selectedAviClientHoster.input1Selector,
-                    betButton1Selector = selectedAviClientHoster.betButton1Selector,
-                    cashoutInput1Selector = selectedAviClientHoster.cashoutInput1Selector,
-                    input2Selector = selectedAviClientHoster.input2Selector,
-                    betButton2Selector = selectedAviClientHoster.betButton2Selector,
-                    cashoutInput2Selector = selectedAviClientHoster.cashoutInput2Selector
-                });
-
-                string scriptPath = $@"C:\Source\GalneDor\AviationTeam\AviatorAutoBet\aviator-bot-backend\bot_server.py";
                 // The server is created only once. Its handler reads selectedAviClientHoster when
                 // each message arrives, not when the handler is set up.
                 if (tcpServerService == null)
@@ -488,8 +472,6 @@ namespace AviatorAutoBet
                 {
                     await Task.Delay(2000);
                 }
-
-                string arguments = $"{scriptPath} {AuthToken} {localServerPort} {selectedAviClientHoster.id}";
 
                 // Looks under Program Files first, then under Program Files (x86).
                 string exePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "AviatorBot", "bot_server.exe");
@@ -812,7 +794,7 @@ namespace AviatorAutoBet
 
             if (changed != null)
             {
-                var savde = await SetUserStrategyAsync(new UserStrategy()
+                await SetUserStrategyAsync(new UserStrategy()
                 {
                     AviClientHosterId = selectedAviClientHoster.id,
                     StrategyId = changed.id
