@@ -407,7 +407,6 @@ namespace AviatorAutoBet
                                                 }
                                                 else
                                                 {
-                                                    difference = obj.current_balance - TodayBalanceAt00H00;
                                                     // Loss side: trips when the drop plus 1 exceeds the
                                                     // whole base balance. With a base of 200, a balance
                                                     // 199.5 below the baseline trips it. Decimal is used

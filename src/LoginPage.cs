@@ -82,8 +82,8 @@ namespace AviatorAutoBet
         {
             var disco = new DiscoveryCache(Form1.BackendUrl ?? "");
             await disco.GetAsync();
-            var _httpClient = new Lazy<HttpClient>(() => new HttpClient(GetHttpClientHandler()));
-            var response = await _httpClient.Value.RequestPasswordTokenAsync(new PasswordTokenRequest
+            var httpClient = new HttpClient(GetHttpClientHandler());
+            var response = await httpClient.RequestPasswordTokenAsync(new PasswordTokenRequest
             {
                 Address = Form1.BackendUrl + "/connect/token",
                 ClientId = "Aviator_App",

@@ -56,7 +56,7 @@ public class WebSocketClient
             }
             await _sendClient.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, _cts.Token);
         }
-        catch (Exception _)
+        catch (Exception)
         {
             // Recovery closes the socket, waits one second, reconnects and sends the failed message
             // again. If CloseAsync throws here, the exception escapes to the caller.

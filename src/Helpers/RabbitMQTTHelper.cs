@@ -45,7 +45,7 @@ namespace AviatorAutoBet.Helpers
                     var mqttConfiguration = await apiClientLazy.SendRequest(HttpMethod.Get, null);
                     if (mqttConfiguration == null)
                     {
-                        return await Task.FromResult(false);
+                        return false;
                     }
                     var options = new MqttClientOptionsBuilder()
                                     .WithTcpServer(mqttConfiguration.TcpServer, mqttConfiguration.PortNumber, System.Net.Sockets.AddressFamily.Unspecified)
@@ -71,13 +71,13 @@ namespace AviatorAutoBet.Helpers
                     Console.WriteLine("Subscribed to topic: test/topic");
                 }
 
-                return await Task.FromResult(true);
+                return true;
             }
             catch (Exception)
             {
                 // The next call connects and subscribes anew.
                 _mqttNetClient = null;
-                return await Task.FromResult(false);
+                return false;
             }
         }
 
