@@ -24,10 +24,16 @@ namespace AviatorAutoBet.Tests
         public void AFailedLoginShowsWhyAndEnablesLoginAgain(string? clientDomainUrl, string password, string message)
         {
             Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", clientDomainUrl ?? Backend);
-            var login = ClickLogin("player1", password);
-            Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", Backend);
-
-            Assert.StartsWith(message, CloseMessageBox());
+            LoginPage login;
+            try
+            {
+                login = ClickLogin("player1", password);
+                Assert.StartsWith(message, CloseMessageBox());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AVIATOR_CLIENT_DOMAIN_URL", Backend);
+            }
             WaitFor(() => Find<Button>(login, "button1").Enabled, "the Login button");
             Run(login.Dispose);
         }

@@ -60,16 +60,22 @@ namespace AviatorAutoBet.Tests
 
         public static object? Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(owner);
 
-        /// <summary>Shows a LoginPage, fills it in and clicks Login.</summary>
-        public static LoginPage ClickLogin(string userName, string password) => Run(() =>
+        /// <summary>
+        /// Shows a LoginPage, fills it in and clicks Login without waiting for the click: a lookup that
+        /// fails at once shows its message box before the click returns.
+        /// </summary>
+        public static LoginPage ClickLogin(string userName, string password)
         {
-            var page = new LoginPage();
-            page.Show();
-            Find<TextBox>(page, "textBox1").Text = userName;
-            Find<TextBox>(page, "textBox2").Text = password;
-            Find<Button>(page, "button1").PerformClick();
+            var page = Run(() => new LoginPage());
+            Run(() =>
+            {
+                page.Show();
+                Find<TextBox>(page, "textBox1").Text = userName;
+                Find<TextBox>(page, "textBox2").Text = password;
+            });
+            Post(() => Find<Button>(page, "button1").PerformClick());
             return page;
-        });
+        }
 
         /// <summary>Logs in through a shown LoginPage and answers the main window that it opens.</summary>
         public static (LoginPage, Form1) LogIn()
