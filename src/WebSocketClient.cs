@@ -117,12 +117,12 @@ public class WebSocketClient
             // Only the Close is sent here: the receive loop gets the server's answer, completes the
             // close and raises Disconnected, once. When that answer arrives while the Close is still
             // being sent, Mono's socket is already closed and disposed, and CloseOutputAsync then
-            // throws ObjectDisposedException for a close that is done.
+            // throws ObjectDisposedException, or an IOException around it, for a close that is done.
             try
             {
                 await _client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Disconnect", CancellationToken.None);
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex) when (ex is ObjectDisposedException || ex.InnerException is ObjectDisposedException)
             {
             }
         }
