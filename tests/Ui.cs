@@ -66,12 +66,13 @@ namespace AviatorAutoBet.Tests
         /// </summary>
         public static LoginPage ClickLogin(string userName, string password)
         {
-            var page = Run(() => new LoginPage());
-            Run(() =>
+            var page = Run(() =>
             {
-                page.Show();
-                Find<TextBox>(page, "textBox1").Text = userName;
-                Find<TextBox>(page, "textBox2").Text = password;
+                var shown = new LoginPage();
+                shown.Show();
+                Find<TextBox>(shown, "textBox1").Text = userName;
+                Find<TextBox>(shown, "textBox2").Text = password;
+                return shown;
             });
             Post(() => Find<Button>(page, "button1").PerformClick());
             return page;
